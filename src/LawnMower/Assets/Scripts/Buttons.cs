@@ -65,6 +65,10 @@ public class Buttons : MonoBehaviour {
         if (Application.loadedLevelName == "High Score")
         {
             background2.GetComponent<CanvasGroup>().alpha = 1;
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject.Find("High Score " + i).GetComponent<Text>().text = Convert.ToString(PlayerPrefs.GetInt("highScore" + i));
+            }
             if (PlayerPrefs.GetInt("gameOver") == 1)
             {
                 GameObject.Find("My Score Text").GetComponent<Text>().text = "MY SCORE";
