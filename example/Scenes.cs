@@ -76,7 +76,7 @@ public static class Scenes
 
     static void Game()
     {
-        Place("Main Camera", 0, 0, null).AddComponent<Camera>();
+        Place("Main Camera", 0, 0).AddComponent<Camera>();
         Background();
         Button("Back Arrow", -2, 4);
         Label("Game Mode Text", "ATTEMPTS", 1, 4);

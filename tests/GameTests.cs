@@ -33,12 +33,14 @@ public class GameTests
         }
     }
 
-    // A line of three yellows at the bottom left.
-    static void SaveLine()
+    static void Paint(string colour, params string[] cells)
     {
-        for (int j = 0; j < 3; j++)
-            PlayerPrefs.SetString("bubbles8_" + j, "yellow");
+        foreach (var cell in cells)
+            PlayerPrefs.SetString("bubbles" + cell, colour);
     }
+
+    // A line of three yellows at the bottom left.
+    static void SaveLine() => Paint("yellow", "8_0", "8_1", "8_2");
 
     static void Wait(int frames)
     {
@@ -128,9 +130,26 @@ public class GameTests
     }
 
     [Fact]
+    public void LinesDownBothWaysScoreAndACascadeScoresACombo()
+    {
+        Start("Game", () => { SaveGame("skilled", 0, 10); Paint("red", "0_4", "1_4", "2_5"); Paint("purple", "3_6", "4_6", "5_5"); });
+        for (int frame = 0; frame < 100 && PlayerPrefs.GetInt("score") == 0; frame++)
+            Engine.Frame();
+        Assert.Equal(35, PlayerPrefs.GetInt("score"));
+        Start("Game", () => { SaveGame("skilled", 0, 10); SaveLine(); Paint("purple", "7_1", "7_2", "8_3"); });
+        for (int frame = 0; frame < 400 && Text("Combo Text") != "COMBO 2"; frame++)
+            Engine.Frame();
+        Assert.Equal(20 + 40, PlayerPrefs.GetInt("score"));
+    }
+
+    [Fact]
     public void PickingThreeNeighboursTurnsThemRound()
     {
-        Start("Game", () => SaveGame("skilled", 0, 10));
+        Start("Game", () =>
+        {
+            SaveGame("skilled", 0, 10);
+            Paint("yellow", "8_0", "8_1", "7_2");
+        });
         Wait(10);
         var main = UnityEngine.Object.FindObjectOfType<MainScript>();
         Pick(0, 0);
@@ -147,6 +166,11 @@ public class GameTests
         Assert.Contains("0.2 2.0 " + Colour(0, 4), Board());
         Assert.Equal(9, PlayerPrefs.GetInt("attemptsOrTime"));
         Assert.Equal(0, main.selectedBubblesCount);
+        Pick(7, 2);
+        Pick(8, 2);
+        Pick(8, 3);
+        Wait(300);
+        Assert.Equal(20, PlayerPrefs.GetInt("score"));
     }
 
     [Fact]
