@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public static Dictionary<string, Action> scenes;
+        static Dictionary<string, Action> scenes;
         public static readonly List<GameObject> scene = new List<GameObject>();
         public static bool quit;
         internal static readonly List<(MonoBehaviour script, string method, double time)> invokes = new List<(MonoBehaviour, string, double)>();
