@@ -21,10 +21,14 @@ for (string line; !Engine.quit && (line = Console.ReadLine()) != null;)
             Engine.Frame(target);
             break;
         case "key":
-            Engine.Frame(key: Enum.Parse<KeyCode>(argument));
+            if (!Enum.TryParse<KeyCode>(argument, out var key))
+                goto default;
+            Engine.Frame(key: key);
             break;
         case "wait":
-            for (int i = int.Parse(argument); i > 0 && !Engine.quit; i--)
+            if (!int.TryParse(argument, out var frames))
+                goto default;
+            for (int i = frames; i > 0 && !Engine.quit; i--)
                 Engine.Frame();
             break;
         case "show":

@@ -82,6 +82,14 @@ public class GameTests
         Wait(10);
         Click("Exit");
         Assert.True(Engine.quit);
+        // The player answers a bad key or count with its commands and goes on to the Exit.
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateTempSubdirectory().FullName);
+        Console.SetIn(new StringReader("key Nothing\nwait\nwait 10\nclick Exit\n"));
+        var output = new StringWriter();
+        Console.SetOut(output);
+        typeof(Scenes).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+        Assert.Equal(2, output.ToString().Split('\n').Count(l => l.StartsWith("commands:")));
+        Assert.EndsWith("quit\n", output.ToString());
     }
 
     [Fact]
