@@ -514,8 +514,6 @@ public class MainScript : MonoBehaviour
 
 	void Rotate()
 	{
-		bool check = true;
-
 		if (!rotateSoundPlayed)
 		{
 			audio.PlayOneShot(rotateSound);
@@ -526,7 +524,7 @@ public class MainScript : MonoBehaviour
 		{
 			for (int j = 0; j < 7; j++)
 			{
-				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR == check || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL == check || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally == check)
+				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally)
 				{
 					if (bubbles[i, j].GetComponent<SelectBubble>().frontSide.GetComponent<SpriteRenderer>().sprite == yellow || bubbles[i, j].GetComponent<SelectBubble>().frontSide.GetComponent<SpriteRenderer>().sprite == brown)
 						bubbles[i, j].transform.rotation = Quaternion.Lerp(bubbles[i, j].transform.rotation, Quaternion.Euler(0, 180, 0), .1f);
@@ -548,8 +546,6 @@ public class MainScript : MonoBehaviour
 
 	void FadeAnimation()
 	{
-		bool check = true;
-
 		rotate = false;
 		rotateSoundPlayed = false;
 
@@ -559,7 +555,7 @@ public class MainScript : MonoBehaviour
 		{
 			for (int j = 0; j < 7; j++)
 			{
-				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR == check || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL == check || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally == check)
+				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally)
 				{
 					if (alpha == 230)
 					{
@@ -578,8 +574,6 @@ public class MainScript : MonoBehaviour
 
 	void DeleteAndCount()
 	{
-		bool check = true;
-
 		fadeAnimation = false;
 
 		alpha = 255;
@@ -599,7 +593,7 @@ public class MainScript : MonoBehaviour
 				if (bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally)
 					scoreTemp += 5;
 
-				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR == check || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL == check || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally == check)
+				if (bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyLR || bubbles[i, j].GetComponent<SelectBubble>().foundVerticallyRL || bubbles[i, j].GetComponent<SelectBubble>().foundHorizontally)
 				{
 					PlayerPrefs.DeleteKey("bubbles" + i + "_" + j);
 					Destroy(bubbles[i, j]);
@@ -799,15 +793,13 @@ public class MainScript : MonoBehaviour
 
 	void ComboAnimation()
 	{
-		bool check = true;
-
 		//Move up
 
 		GameObject.Find("Combo Area").transform.position = new Vector2(GameObject.Find("Combo Area").transform.position.x, GameObject.Find("Combo Area").transform.position.y + .01f);
 
 		//Fade
 
-		if (GameObject.Find("Combo Area").GetComponent<CanvasGroup>().alpha < 1 && fadeIn == check)
+		if (GameObject.Find("Combo Area").GetComponent<CanvasGroup>().alpha < 1 && fadeIn)
 			GameObject.Find("Combo Area").GetComponent<CanvasGroup>().alpha += .1f;
 		else
 		{
