@@ -46,7 +46,7 @@ public class MainScript : MonoBehaviour
 	Vector3 tempPos1;
 	Vector3 tempPos2;
 	Vector3 tempPos3;
-	bool flag = true;
+	bool moveStarting = true;
 	bool rotate;
 	bool fadeAnimation;
 	byte alpha = 255;
@@ -298,7 +298,7 @@ public class MainScript : MonoBehaviour
 
 	void MoveBubbles()
 	{
-		if (flag)
+		if (moveStarting)
 		{
 			firstBubble.GetComponent<SpriteRenderer>().sprite = null;
 			secondBubble.GetComponent<SpriteRenderer>().sprite = null;
@@ -314,7 +314,7 @@ public class MainScript : MonoBehaviour
 
 			audio.PlayOneShot(moveBubblesSound);
 
-			flag = false;
+			moveStarting = false;
 		}
 
 		firstBubble.transform.position = Vector3.Lerp(firstBubble.transform.position, tempPos2, .4f);
@@ -351,7 +351,7 @@ public class MainScript : MonoBehaviour
 				}
 			}
 				
-			flag = true;
+			moveStarting = true;
 			selectedBubblesCount = -1;
 
 			if (gameMode == "skilled")
