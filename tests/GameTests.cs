@@ -1,4 +1,4 @@
-// One test a job: the player's own scenes run through the stand-in's loop with frames, clicks and keys.
+// One test for each screen and rule: the player's own scenes run through the stand-in's loop with frames, clicks and keys.
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
